@@ -1,0 +1,127 @@
+using System;
+using System.Net.Sockets;
+using System.Net;
+using System.ComponentModel;
+using System.Diagnostics;
+
+namespace Cs
+{
+    class CsSocketClient
+    {
+        /// <summary>
+        /// 接收服务器消息的回调函数
+        /// </summary>
+        public delegate void ReceServiceData(byte[] Buf, int nBufLenght);      
+        /// <summary>
+        /// 客户端连接服务器所需参数
+        /// </summary>
+        public struct SocketClientIP
+        {
+            public string strIpAddress;
+            public int nPort;
+        }
+        /// <summary>
+        /// 客户端Socket变量
+        /// </summary>
+        public Socket m_TcpClient = null;
+        /// <summary>
+        /// 线程接收服务器端数据
+        /// </summary>
+        private BackgroundWorker m_ReceServiceBuf_BackgroundWorker = null;
+        /// <summary>
+        /// 接收服务器端消息
+        /// </summary>
+        public event ReceServiceData SendReceEnvent;
+        /// <summary>
+        /// 开启线程接收服务器端数据
+        /// </summary>
+        private void ReceServiceDataClick(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                while (!m_ReceServiceBuf_BackgroundWorker.CancellationPending)
+                {
+                    if (m_TcpClient.Poll(10, SelectMode.SelectRead))
+                    {
+                        m_ReceServiceBuf_BackgroundWorker.CancelAsync();
+                        break;
+                    }
+                    byte[] ReceDataBuf = new byte[4096];
+                    int nLenght = m_TcpClient.Receive(ReceDataBuf);
+                    SendReceEnvent(ReceDataBuf, nLenght);
+                }
+                m_TcpClient.Shutdown(SocketShutdown.Both);
+                m_TcpClient.Close();
+                m_TcpClient = null;
+            }
+            catch (Exception c)
+            {
+                Debug.WriteLine(c.Message);
+                m_TcpClient.Close();
+                m_TcpClient = null;
+            }
+        }
+        /// <summary>
+        /// 客户端连接服务器
+        /// </summary>
+        public bool SocketConnect(SocketClientIP ClientIP)
+        {
+            try
+            {
+                if (m_TcpClient == null || m_TcpClient.Poll(10, SelectMode.SelectRead))
+                {
+                    m_TcpClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                    m_TcpClient.Connect(new IPEndPoint(IPAddress.Parse(ClientIP.strIpAddress), ClientIP.nPort));
+                    m_ReceServiceBuf_BackgroundWorker = new BackgroundWorker();
+                    m_ReceServiceBuf_BackgroundWorker.DoWork += new DoWorkEventHandler(ReceServiceDataClick);
+                    m_ReceServiceBuf_BackgroundWorker.WorkerSupportsCancellation = true;
+                    m_ReceServiceBuf_BackgroundWorker.RunWorkerAsync();
+                    return true;
+                }
+                else
+                    return false;
+            }
+            catch (Exception c)
+            {
+                Debug.WriteLine(c.Message);
+                m_TcpClient = null;
+                return false;
+            }
+        }
+        /// <summary>
+        /// 客户端断开与服务器的连接
+        /// </summary>
+        public bool SocketBreak() 
+        {
+            try
+            {
+                if (m_TcpClient!=null && m_TcpClient.Connected)
+                {
+                    m_TcpClient.Shutdown(SocketShutdown.Both);
+                    return true;
+                }
+                return false;
+            }
+            catch (Exception c)
+            {
+                Debug.WriteLine(c.Message);
+                return false;
+            }
+        } 
+        /// <summary>
+        /// 客户端发送消息
+        /// </summary>
+        public void SocketSend(byte[] buf)
+        {
+            try
+            {
+                if (m_TcpClient!=null && m_TcpClient.Connected)              
+                    m_TcpClient.Send(buf);
+            }
+            catch (Exception c)
+            {
+                Debug.WriteLine(c.Message);
+            }
+        }
+    }
+}

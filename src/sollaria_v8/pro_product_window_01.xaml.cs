@@ -1,0 +1,92 @@
+using LiveCharts;
+using LiveCharts.Wpf;
+using System;
+using System.Windows;
+using static sollaria.MainWindow;
+
+namespace sollaria
+{
+    /// <summary>
+    /// pro_product_window_01.xaml 的交互逻辑
+    /// </summary>
+    public partial class Pro_Product_WIndow_01 : Window
+    {
+        public Pro_Product_WIndow_01()
+        {
+            InitializeComponent();
+            Three_Shift_Checker.IsChecked = Properties.Settings.Default.Three_Shift;
+            Three_Shift_Border.Visibility = Three_Shift_Checker.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
+            load_date();
+        }
+
+        private void load_date()
+        {
+            double[] Cutting_exp = String_to_DoubleList(Properties.Settings.Default.Product_exps, -1);
+            try
+            {
+                Shit1_exp.Text = Cutting_exp[0].ToString();
+                Shit2_exp.Text = Cutting_exp[1].ToString();
+                Shit3_exp.Text = Cutting_exp[2].ToString();
+            }
+            catch
+            {
+                Properties.Settings.Default.Product_exps= "514,514,0";
+                Properties.Settings.Default.Save();
+                load_date();
+            }
+
+        }
+
+
+        private void Save_Button_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                double.Parse(Shit1_exp.Text);
+                double.Parse(Shit2_exp.Text);
+                double.Parse(Shit3_exp.Text);
+            }
+            catch
+            {
+                MessageBox.Show("输入的格式不正确.");
+                return;
+
+            }
+            Properties.Settings.Default.Product_exps = Shit1_exp.Text + "," + Shit2_exp.Text + "," + Shit3_exp.Text;
+            Properties.Settings.Default.Save();
+            MessageBox.Show("存储成功");
+
+        }
+
+        private void cancelButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+
+        static double[] String_to_DoubleList(string s, int Padding = -1)
+        {
+            string[] s1 = s.Split(',');
+            double[] d1 = new double[Padding < 0 ? s1.Length : Padding];
+            for (int i = 0; i < d1.Length; i++)
+            {
+                if (i < s1.Length)
+                {
+                    d1[i] = double.Parse(s1[i]);
+                }
+                else
+                {
+                    d1[i] = 100000;
+                }
+            }
+
+            return d1;
+        }
+
+
+        private void Three_Shift_Checked(object sender, RoutedEventArgs e)
+        {
+            Three_Shift_Border.Visibility = Three_Shift_Checker.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
+        }
+    }
+}
