@@ -1,4 +1,3 @@
-using sollaria.Model;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using sollaria.Model;
 using System;
 using System.Collections.Generic;
 using System.Windows;
