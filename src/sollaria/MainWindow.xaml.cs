@@ -2943,6 +2943,14 @@ if (connected)
         }
 
         /// <summary>
+        /// 扫码框输入, 仅在PLC请求扫码时接收
+        /// </summary>
+        private void OnPreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            e.Handled = !is_Scanning;
+        }
+
+        /// <summary>
         /// 退出扫码
         /// </summary>
         private void Quit_Scanner_button_Click(object sender, RoutedEventArgs e)
