@@ -41,7 +41,7 @@ namespace Cs
             {
                 while (!m_ReceServiceBuf_BackgroundWorker.CancellationPending)
                 {
-                    if (m_TcpClient.Poll(10, SelectMode.SelectRead))
+                    if (m_TcpClient.Poll(10, SelectMode.SelectRead) && m_TcpClient.Available == 0)
                     {
                         m_ReceServiceBuf_BackgroundWorker.CancelAsync();
                         break;
