@@ -41,7 +41,8 @@ namespace sollaria
                     Change_info(pressure, "pressure", "压力", false, -1);
                     break;
                 case App_Language.EN:
-                    
+                    Change_info(product, "产量", "product", false, -1);
+                    Change_info(pressure, "压力", "pressure", false, -1);
                     break;
             }
 
