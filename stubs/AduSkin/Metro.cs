@@ -29,7 +29,7 @@ namespace AduSkin.Controls.Metro
             get { return watermark; }
             set
             {
-                watermark = value ?? "";
+                watermark = value;
                 Show_Watermark();
             }
         }

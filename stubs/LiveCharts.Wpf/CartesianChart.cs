@@ -89,7 +89,7 @@ namespace LiveCharts.Wpf
             foreach (LineSeries series in Series)
             {
                 Brush brush = series.Foreground ?? Brushes.Black;
-                FormattedText title = Text(series.Title ?? "", brush);
+                FormattedText title = Text(series.Title, brush);
                 dc.DrawRectangle(brush, null, new Rect(legend_x, 6, 12, 12));
                 dc.DrawText(title, new Point(legend_x + 16, 4));
                 legend_x += title.Width + 36;
@@ -108,16 +108,12 @@ namespace LiveCharts.Wpf
                     }
                 }
                 dc.DrawGeometry(null, new Pen(brush, 2), line);
-                for (int i = 0; i < series.Values.Count; i++)
-                {
-                    dc.DrawEllipse(brush, null, point(i, series.Values[i]), 3, 3);
-                }
             }
 
             IList<string> labels = AxisX.Count > 0 ? AxisX[0].Labels : null;
             for (int i = 0; labels != null && i < labels.Count && i < count; i++)
             {
-                FormattedText label = Text(labels[i] ?? "", Brushes.Gray);
+                FormattedText label = Text(labels[i], Brushes.Gray);
                 dc.DrawText(label, new Point(point(i, min).X - label.Width / 2, bottom + 4));
             }
         }

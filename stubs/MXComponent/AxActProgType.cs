@@ -15,7 +15,7 @@ namespace AxActProgTypeLib
         public string ActHostAddress
         {
             get { return station; }
-            set { station = value ?? ""; }
+            set { station = value; }
         }
 
         public int Open()
