@@ -17,10 +17,8 @@ namespace sollaria
 
         protected override void OnStartup(StartupEventArgs e)
         {
-            Task t = Task.Run(() => {
-                SplashScreen ss = new SplashScreen("pic/Logo_SS.png");
-                ss.Show(true);
-            });
+            SplashScreen ss = new SplashScreen("pic/Logo_SS.png");
+            ss.Show(true);
             base.OnStartup(e);
         }
     }
