@@ -668,6 +668,10 @@ namespace sollaria
 
                     MessageBox.Show("读取失败！" + e, "警告！");
                 }
+                finally
+                {
+                    sqlite.Close();
+                }
             }
 
         }
