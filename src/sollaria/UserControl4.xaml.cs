@@ -774,96 +774,107 @@ namespace sollaria
         {
             List<Data2> value = new List<Data2>();
 
-            sqlite.Open();
-            using (var transaction = sqlite.BeginTransaction())
+            try
             {
-                using (var transactionCommand = sqlite.CreateCommand())
+                sqlite.Open();
+                using (var transaction = sqlite.BeginTransaction())
                 {
+                    using (var transactionCommand = sqlite.CreateCommand())
                     {
-                        transactionCommand.CommandText = $"SElECT * FROM Warnning where 1";
-                        bool no_period = false;
-
-                        if (Is_time_interval && sd.SelectedDate != null && ed.SelectedDate != null)
                         {
-                            transactionCommand.CommandText += $" and Date Between '{sd.SelectedDate.Value:yyyy-MM-dd}' and  '{ed.SelectedDate.Value.AddDays(1):yyyy-MM-dd}'";
+                            transactionCommand.CommandText = $"SElECT * FROM Warnning where 1";
+                            bool no_period = false;
 
-                        }
-                        else
-                        {
-                            Is_time_interval = false;
-                            MessageBox.Show((int)MainWindow.curr_language == 0 ? "统计报警记录需要选定日期" : "Statistical alarm records must select a period of time");
-                            DatePickers.Visibility = Visibility.Visible;
-                            W2_switch_button.IsChecked = false;
-                            no_period = true;
-                        }
-
-                        if (!no_period)
-                        {
-                            var reader = transactionCommand.ExecuteReader();
-                            Dictionary<string, (double, int)> dic_value = new Dictionary<string, (double, int)>();
-
-                            while (reader.Read())
+                            if (Is_time_interval && sd.SelectedDate != null && ed.SelectedDate != null)
                             {
-                                var datetime = reader.GetDateTime(0);
-                                if (Date_picker.SelectedDate != null)
-                                {
-                                    var date_time = "";
-                                    string error_code = "";
-                                    double total_time = 0;
+                                transactionCommand.CommandText += $" and Date Between '{sd.SelectedDate.Value:yyyy-MM-dd}' and  '{ed.SelectedDate.Value.AddDays(1):yyyy-MM-dd}'";
 
+                            }
+                            else
+                            {
+                                Is_time_interval = false;
+                                MessageBox.Show((int)MainWindow.curr_language == 0 ? "统计报警记录需要选定日期" : "Statistical alarm records must select a period of time");
+                                DatePickers.Visibility = Visibility.Visible;
+                                W2_switch_button.IsChecked = false;
+                                no_period = true;
+                            }
+
+                            if (!no_period)
+                            {
+                                var reader = transactionCommand.ExecuteReader();
+                                Dictionary<string, (double, int)> dic_value = new Dictionary<string, (double, int)>();
+
+                                while (reader.Read())
+                                {
+                                    var datetime = reader.GetDateTime(0);
+                                    if (Date_picker.SelectedDate != null)
+                                    {
+                                        var date_time = "";
+                                        string error_code = "";
+                                        double total_time = 0;
+
+                                        try
+                                        {
+                                            date_time = reader.GetDateTime(1).ToString("yyyy/MM/dd HH:mm:ss");
+                                        }
+                                        catch
+                                        {
+                                            date_time = reader.GetString(1);
+                                        }
+                                        try
+                                        {
+                                            error_code = reader.GetString(2);
+                                        }
+                                        catch
+                                        { }
+
+                                        try
+                                        {
+                                            total_time = (reader.GetDateTime(1) - datetime).TotalMinutes;
+                                        }
+                                        catch
+                                        {
+                                            total_time = 0;
+                                        }
+                                        if (dic_value.ContainsKey(error_code))
+                                        {
+                                            dic_value[error_code] = new ValueTuple<double, int>(dic_value[error_code].Item1 + total_time, dic_value[error_code].Item2 + 1);
+                                        }
+                                        else
+                                        {
+                                            dic_value[error_code] = new ValueTuple<double, int>(total_time, 1);
+
+                                        }
+                                    }
+
+                                }
+                                foreach (var v in dic_value)
+                                {
+                                    string error_info = "";
                                     try
                                     {
-                                        date_time = reader.GetDateTime(1).ToString("yyyy/MM/dd HH:mm:ss");
-                                    }
-                                    catch
-                                    {
-                                        date_time = reader.GetString(1);
-                                    }
-                                    try
-                                    {
-                                        error_code = reader.GetString(2);
+                                        error_info = Errors_info[v.Key];
                                     }
                                     catch
                                     { }
-
-                                    try
-                                    {
-                                        total_time = (reader.GetDateTime(1) - datetime).TotalMinutes;
-                                    }
-                                    catch
-                                    {
-                                        total_time = 0;
-                                    }
-                                    if (dic_value.ContainsKey(error_code))
-                                    {
-                                        dic_value[error_code] = new ValueTuple<double, int>(dic_value[error_code].Item1 + total_time, dic_value[error_code].Item2 + 1);
-                                    }
-                                    else
-                                    {
-                                        dic_value[error_code] = new ValueTuple<double, int>(total_time, 1);
-
-                                    }
+                                    value.Add(new Data2(v.Key, error_info, "", Math.Round(v.Value.Item1, 2), v.Value.Item2));
                                 }
-
                             }
-                            foreach (var v in dic_value)
-                            {
-                                string error_info = "";
-                                try
-                                {
-                                    error_info = Errors_info[v.Key];
-                                }
-                                catch
-                                { }
-                                value.Add(new Data2(v.Key, error_info, "", Math.Round(v.Value.Item1, 2), v.Value.Item2));
-                            }
+                            transaction.Commit();
                         }
-                        transaction.Commit();
                     }
-                }
 
+                    sqlite.Close();
+                    Data_Grid.ItemsSource = value;
+                }
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show("读取失败！" + e, "警告！");
+            }
+            finally
+            {
                 sqlite.Close();
-                Data_Grid.ItemsSource = value;
             }
         }
 
