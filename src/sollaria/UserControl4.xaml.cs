@@ -516,6 +516,8 @@ namespace sollaria
             }
             else if (Table_code == 5)
             {
+                Data_Grid.Visibility = Visibility.Visible;
+                Chart.Visibility = Visibility.Hidden;
                 W2_switch_button_Checked();
 
             }
