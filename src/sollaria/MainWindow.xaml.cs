@@ -2268,8 +2268,8 @@ if (connected)
                                     {
                                         write_Data39("D404", "0");
                                         save_shift = get_shift();
-                                        shift_product += 0;
-                                        shift_product_defective += 0;
+                                        shift_product = 0;
+                                        shift_product_defective = 0;
                                         Properties.Settings.Default.Curr_Shift_Time_Passed = Is_running_time;
                                         Properties.Settings.Default.Save();
                                     }
