@@ -1578,9 +1578,9 @@ namespace sollaria
                         }
                         else
                         {
-                            if (change < 0)
+                            if (change >= 32768)
                             {
-                                change = 32768 + change;
+                                change -= 32768;
                                 string new_var = "FM_" + (j*16+15).ToString();
                                 if (show_messages.Contains(new_var))
                                 {
