@@ -274,5 +274,14 @@ namespace sollaria.Properties {
                 this["port"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("admin_password_placeholder")]
+        public string Admin_Password {
+            get {
+                return ((string)(this["Admin_Password"]));
+            }
+        }
     }
 }

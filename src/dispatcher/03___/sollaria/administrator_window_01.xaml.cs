@@ -37,7 +37,7 @@ namespace sollaria
             this.MainWindow = MainWindow;
         }
 
-        string[] password_list = new string[] {"admin_password_placeholder"};
+        string[] password_list = new string[] { Properties.Settings.Default.Admin_Password };
         public string[] CB_titles = new string[] { "扁管排齐寿命", "拍板仰起气缸寿命 ", "小车挡板气缸寿命", "梳齿升降气缸寿命", "切纸带气缸气缸寿命", "浆轮处扁管传感器", "安全光栅 ", "传送区传送丝杠", "鱼嘴传感器" };
         public string[] FM_titles = new string[] { "收波轮1寿命", "收波轮2寿命", "背部涨紧寿命", "切刀寿命", "总翅片数", "0号滚刀寿命", "1号滚刀寿命", "前疏波轮寿命", "后疏波轮寿命", "翅片峰数", "收拢轮", "油雾喷头" };
 
@@ -67,7 +67,7 @@ namespace sollaria
         {
             if (e.Key == Key.Return)
             {
-                string login_string = password_inputer.Password.ToLower();
+                string login_string = password_inputer.Password;
 
                 if (password_list.Contains(login_string))
                 {
