@@ -353,6 +353,11 @@ namespace sollaria
             {
                 if (item is TextBox)
                 {
+                    if (!double.TryParse((item as TextBox).Text, out _))
+                    {
+                        MessageBox.Show(MainWindow.curr_language == MainWindow.App_Language.EN ? "The maximum value format is incorrect" : "最大值格式有误", "提示");
+                        return;
+                    }
                     str.Add((item as TextBox).Text);
                 }
             }
