@@ -52,6 +52,7 @@ namespace sollaria
                                 curr_language == App_Language.ZH ? "计划工作时间须大于零" :
                                 curr_language == App_Language.EN ? "Scheduled working hours must be greater than zero" :
                                 "计划工作时间须大于零");
+                    return;
                 }
 
             }
@@ -61,6 +62,7 @@ namespace sollaria
                                 curr_language == App_Language.ZH ? "计划工作时间格式有误" :
                                 curr_language == App_Language.EN ? "Scheduled working hours format is incorrect" :
                                 "计划工作时间格式有误");
+                return;
             }
 
 
