@@ -124,6 +124,7 @@ namespace sollaria
         {
             Input_error = Name_input.Text.Length == 0 ? "请填写姓名" :
                 registered_dep.Text.Length == 0 ? "请填写部门" :
+                Worker_ID_input.Text.Length == 0 ? "请填写工号" :
                 !(Worker_ID_input.Text.Equals(Worker_ID_check.Text)) ? "请核对工号" :
                 "";
             return Input_error != "";
