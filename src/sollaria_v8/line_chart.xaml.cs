@@ -110,11 +110,11 @@ namespace sollaria
                     else if (!Date_picker.SelectedDate.HasValue)
                     {
                         Date_picker.SelectedDate = DateTime.Now;
-                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", DateTime.Now, DateTime.Now.AddDays(1));
+                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", DateTime.Now.AddDays(1 - Math.Max(1, (int)days.Value)), DateTime.Now.AddDays(1));
                     }
                     else
                     {
-                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", Date_picker.SelectedDate.Value, Date_picker.SelectedDate.Value.AddDays(1));
+                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", Date_picker.SelectedDate.Value.AddDays(1 - Math.Max(1, (int)days.Value)), Date_picker.SelectedDate.Value.AddDays(1));
                     }
                     var reader = command.ExecuteReader();
                     ChartValues<double> temp = new ChartValues<double>();
