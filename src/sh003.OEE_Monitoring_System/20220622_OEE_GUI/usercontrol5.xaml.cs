@@ -58,13 +58,25 @@ namespace sollaria
             {
                 img_d2.Source = new BitmapImage(new Uri(@"pack://SiteOfOrigin:,,,/pic/" + warning + "_2.jpg"));
             }
+            else
+            {
+                img_d2.Visibility = Visibility.Hidden;
+            }
             if (File.Exists("pic/" + warning + "_3.jpg"))
             {
                 img_d3.Source = new BitmapImage(new Uri(@"pack://SiteOfOrigin:,,,/pic/" + warning + "_3.jpg"));
             }
+            else
+            {
+                img_d3.Visibility = Visibility.Hidden;
+            }
             if (File.Exists("pic/" + warning + "_4.jpg"))
             {
                 img_d4.Source = new BitmapImage(new Uri(@"pack://SiteOfOrigin:,,,/pic/" + warning + "_4.jpg"));
+            }
+            else
+            {
+                img_d4.Visibility = Visibility.Hidden;
             }
         }
         private void Img_Click(object sender, RoutedEventArgs e)
