@@ -74,7 +74,7 @@ namespace sollaria
 
         private void ButtonForward_Click(object sender, RoutedEventArgs e)
         {
-            this._videoPath = "pack://SiteOfOrigin:,,,/vid/vid_"+ (++num).ToString().PadLeft(2, '0') + ".mp4";
+            string next_path = "pack://SiteOfOrigin:,,,/vid/vid_"+ (++num).ToString().PadLeft(2, '0') + ".mp4";
             if (!File.Exists("vid/vid_" + num.ToString().PadLeft(2, '0') + ".mp4"))
             {
                 test.Content= "已经是最后一步";
@@ -83,6 +83,7 @@ namespace sollaria
             else
             {
                 test.Content = "正在播放第"+num.ToString()+"步";
+                this._videoPath = next_path;
                 MediaPlayer.Source = new Uri(_videoPath);
                 MediaPlayer.Play();
                 play_state = true;
@@ -93,7 +94,7 @@ namespace sollaria
 
         private void ButtonBack_Click(object sender, RoutedEventArgs e)
         {
-            this._videoPath = "pack://SiteOfOrigin:,,,/vid/vid_" + (--num).ToString().PadLeft(2, '0') + ".mp4";
+            string next_path = "pack://SiteOfOrigin:,,,/vid/vid_" + (--num).ToString().PadLeft(2, '0') + ".mp4";
             if (!File.Exists("vid/vid_" + num.ToString().PadLeft(2, '0') + ".mp4"))
             {
                 test.Content = "已经是第一步";
@@ -102,6 +103,7 @@ namespace sollaria
             else
             {
                 test.Content = "正在播放第" + num.ToString() + "步";
+                this._videoPath = next_path;
                 MediaPlayer.Source = new Uri(_videoPath);
                 MediaPlayer.Play();
                 play_state = true;
