@@ -7,7 +7,7 @@ using static sollaria.MainWindow;
 namespace sollaria
 {
     /// <summary>
-    /// pro_product_window_01.xaml 的交互逻辑
+    /// Pro_Product_WIndow_01.xaml 的交互逻辑
     /// </summary>
     public partial class Pro_Product_WIndow_01 : Window
     {

@@ -9,7 +9,7 @@ using static sollaria.MainWindow;
 namespace sollaria
 {
     /// <summary>
-    /// maximum_value_window.xaml 的交互逻辑
+    /// Maximum_value_window.xaml 的交互逻辑
     /// </summary>
     public partial class Maximum_value_window : Window
     {

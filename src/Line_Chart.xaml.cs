@@ -14,7 +14,7 @@ using static sollaria.MainWindow;
 namespace sollaria
 {
     /// <summary>
-    /// line_chart.xaml 的交互逻辑
+    /// Line_Chart.xaml 的交互逻辑
     /// </summary>
     public partial class Line_Chart : UserControl
     {

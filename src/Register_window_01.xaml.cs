@@ -10,7 +10,7 @@ using static sollaria.MainWindow;
 namespace sollaria
 {
     /// <summary>
-    /// register window 01.xaml 的交互逻辑
+    /// Register_window_01.xaml 的交互逻辑
     /// </summary>
     public partial class Register_window_01 : Window
     {
