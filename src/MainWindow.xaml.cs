@@ -245,7 +245,7 @@ namespace sollaria
         /// 班次相关
         /// </summary>
         DateTime Shift_Today = DateTime.Now.Date;
-        double[] Shitf_times = String_to_DoubleList(Properties.Settings.Default.Class_Time);
+        double[] Shift_times = String_to_DoubleList(Properties.Settings.Default.Class_Time);
         TimeSpan[] Shift_timeSpans = new TimeSpan[6];
         int[] shifts_products = new int[3];
         double[] shifts_products_per_hour = new double[3];

@@ -24,9 +24,9 @@ namespace sollaria
             double[] Cutting_exp = String_to_DoubleList(Properties.Settings.Default.Product_exps, -1);
             try
             {
-                Shit1_exp.Text = Cutting_exp[0].ToString();
-                Shit2_exp.Text = Cutting_exp[1].ToString();
-                Shit3_exp.Text = Cutting_exp[2].ToString();
+                Shift1_exp.Text = Cutting_exp[0].ToString();
+                Shift2_exp.Text = Cutting_exp[1].ToString();
+                Shift3_exp.Text = Cutting_exp[2].ToString();
             }
             catch
             {
@@ -42,9 +42,9 @@ namespace sollaria
         {
             try
             {
-                double.Parse(Shit1_exp.Text);
-                double.Parse(Shit2_exp.Text);
-                double.Parse(Shit3_exp.Text);
+                double.Parse(Shift1_exp.Text);
+                double.Parse(Shift2_exp.Text);
+                double.Parse(Shift3_exp.Text);
             }
             catch
             {
@@ -52,7 +52,7 @@ namespace sollaria
                 return;
 
             }
-            Properties.Settings.Default.Product_exps = Shit1_exp.Text + "," + Shit2_exp.Text + "," + Shit3_exp.Text;
+            Properties.Settings.Default.Product_exps = Shift1_exp.Text + "," + Shift2_exp.Text + "," + Shift3_exp.Text;
             Properties.Settings.Default.Save();
             MessageBox.Show("存储成功");
 

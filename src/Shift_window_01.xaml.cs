@@ -38,9 +38,9 @@ namespace sollaria
             string set = "";
 
             string[] time_strs = new string[]{
-                Shit1_Start_input.Text,Shit1_End_input.Text,
-                Shit2_Start_input.Text,Shit2_End_input.Text,
-                Shit3_Start_input.Text,Shit3_End_input.Text
+                Shift1_Start_input.Text,Shift1_End_input.Text,
+                Shift2_Start_input.Text,Shift2_End_input.Text,
+                Shift3_Start_input.Text,Shift3_End_input.Text
             };
 
             /*检查计划工作耗时*/
@@ -119,12 +119,12 @@ namespace sollaria
                 String_to_DoubleList(Properties.Settings.Default.Class_Time));
             try
             {
-                Shit1_Start_input.Text = loaded[0];
-                Shit1_End_input.Text = loaded[1];
-                Shit2_Start_input.Text = loaded[2];
-                Shit2_End_input.Text = loaded[3];
-                Shit3_Start_input.Text = Properties.Settings.Default.Three_Shift?loaded[4]:"";
-                Shit3_End_input.Text = Properties.Settings.Default.Three_Shift ? loaded[5] : "";
+                Shift1_Start_input.Text = loaded[0];
+                Shift1_End_input.Text = loaded[1];
+                Shift2_Start_input.Text = loaded[2];
+                Shift2_End_input.Text = loaded[3];
+                Shift3_Start_input.Text = Properties.Settings.Default.Three_Shift?loaded[4]:"";
+                Shift3_End_input.Text = Properties.Settings.Default.Three_Shift ? loaded[5] : "";
                 Running_shift1.Text = Properties.Settings.Default.Shift1_Running_exps.ToString();
                 Running_shift2.Text = Properties.Settings.Default.Shift2_Running_exps.ToString();
                 Running_shift3.Text = Properties.Settings.Default.Shift3_Running_exps.ToString();
