@@ -57,7 +57,7 @@ namespace sollaria
             Max_holder.Visibility = Visibility.Collapsed;
             Data_Grid1.Visibility = Visibility.Collapsed;
             Data_Grid.Visibility = Visibility.Collapsed;
-            Worker_indo_Button.Content = MainWindow.curr_language == MainWindow.App_Language.ZH ? "员工一览" :
+            Worker_info_Button.Content = MainWindow.curr_language == MainWindow.App_Language.ZH ? "员工一览" :
                                          MainWindow.curr_language == MainWindow.App_Language.EN ? "Worker list" : "员工一览";
             Data_Button.Content = MainWindow.curr_language == MainWindow.App_Language.ZH ? "查看检查信息" :
                                   MainWindow.curr_language == MainWindow.App_Language.EN ? "View inspection info" : "查看检查信息";
@@ -83,7 +83,7 @@ namespace sollaria
             }
         }
 
-        private void Registere_Button_Click(object sender, RoutedEventArgs e)
+        private void Register_Button_Click(object sender, RoutedEventArgs e)
         {
             Rw1.Closed += Rw1_Closed;
             if (Rw1 == null || !Rw1.IsActive)
@@ -113,7 +113,7 @@ namespace sollaria
                 item.IsEnabled = true;
             }
             this.Register_Button.IsEnabled = true;
-            this.Worker_indo_Button.IsEnabled = true;
+            this.Worker_info_Button.IsEnabled = true;
             this.Clear_Button.IsEnabled = true;
             this.Data_Button.IsEnabled = true;
             this.Scanner_Button.IsEnabled= true;
@@ -235,7 +235,7 @@ namespace sollaria
             Data_Grid1.Visibility = Visibility.Collapsed;
             Data_Button.Content = MainWindow.curr_language == MainWindow.App_Language.ZH ? "查看检查信息" :
                                   MainWindow.curr_language == MainWindow.App_Language.EN ? "View inspection info" : "查看检查信息";
-            Worker_indo_Button.Content = Worker_indo_Button.Content.ToString().Replace("隐藏", "员工");
+            Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工");
             Max_holder.Visibility = Visibility.Visible;
             Button save_but = Save_Button;
             Button quit_but = Quit_Save_Button;
@@ -510,19 +510,19 @@ namespace sollaria
             read_data_worker();
         }
 
-        private void Worker_indo_Button_Click(object sender, RoutedEventArgs e)
+        private void Worker_info_Button_Click(object sender, RoutedEventArgs e)
         {
             if (Data_Grid1.Visibility == Visibility.Collapsed)
             {
                 read_data_worker();
                 Max_holder.Visibility = Visibility.Collapsed;
                 Data_Grid1.Visibility = Visibility.Visible;
-                Worker_indo_Button.Content = Worker_indo_Button.Content.ToString().Replace("员工", "隐藏");
+                Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("员工", "隐藏");
             }
             else
             {
                 Data_Grid1.Visibility = Visibility.Collapsed;
-                Worker_indo_Button.Content = Worker_indo_Button.Content.ToString().Replace("隐藏", "员工");
+                Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工");
             }
 
 
@@ -535,7 +535,7 @@ namespace sollaria
             Max_holder.Visibility = Visibility.Collapsed;
         }
 
-        private void Class_indo_Button_Click(object sender, RoutedEventArgs e)
+        private void Class_info_Button_Click(object sender, RoutedEventArgs e)
         {
 
             Sw1.Closed += Sw1_Closed;
@@ -571,11 +571,11 @@ namespace sollaria
                     MainWindow.Change_info( this.CB_MAX, "Modify MAX value", "修改最大值");
                     MainWindow.Change_info( this.FM_MAX, "Modify MAX value", "修改最大值");
                     MainWindow.Change_info( this.Register_Button, "Register", "员工注册");
-                    MainWindow.Change_info( this.Worker_indo_Button, "Worker list", "员工一览");
+                    MainWindow.Change_info( this.Worker_info_Button, "Worker list", "员工一览");
                     MainWindow.Change_info(this.Clear_Button, "Reset selected item", "重置选中项目",true,24);
                     MainWindow.Change_info(this.Data_Button, "Inspection info", "查看检查信息");
                     MainWindow.Change_info(this.cancelButton, "Quit", "退出管理界面");
-                    MainWindow.Change_info(this.Class_indo_Button, "Shift adjustment", "班次调整");
+                    MainWindow.Change_info(this.Class_info_Button, "Shift adjustment", "班次调整");
                     MainWindow.Change_info(Save_Button, "Save Changes", "保存修改");
                     MainWindow.Change_info(Quit_Save_Button, "Quit", "退出");
                     break;
@@ -590,11 +590,11 @@ namespace sollaria
                     MainWindow.Change_info(this.CB_MAX, "修改最大值", "Modify MAX value");
                     MainWindow.Change_info(this.FM_MAX, "修改最大值", "Modify MAX value");
                     MainWindow.Change_info(this.Register_Button, "员工注册", "Register");
-                    MainWindow.Change_info(this.Worker_indo_Button, "员工一览", "Worker list");
+                    MainWindow.Change_info(this.Worker_info_Button, "员工一览", "Worker list");
                     MainWindow.Change_info(this.Clear_Button, "重置选中项目", "Reset selected item", true, 24);
                     MainWindow.Change_info(this.Data_Button, "查看检查信息", "Inspection info");
                     MainWindow.Change_info(this.cancelButton, "退出管理界面", "Quit");
-                    MainWindow.Change_info(this.Class_indo_Button, "班次调整", "Shift adjustment");
+                    MainWindow.Change_info(this.Class_info_Button, "班次调整", "Shift adjustment");
                     MainWindow.Change_info(Save_Button, "保存修改", "Save Changes");
                     MainWindow.Change_info(Quit_Save_Button, "退出", "Quit");
                     break;

@@ -992,7 +992,7 @@ namespace sollaria
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Registere_Button_Click(object sender, RoutedEventArgs e)
+        private void Register_Button_Click(object sender, RoutedEventArgs e)
         {
             Aw1 = new Administrator_window_01(this);
             Reset_data_Base_Json(true);
