@@ -169,14 +169,11 @@ namespace sollaria
 
         public void Geng_CheckBox()
         {
-            Button cb_max = CB_MAX;
-            Button fm_max = FM_MAX;
-
             CB.Children.Clear();
             FM.Children.Clear();
 
-            CB.Children.Add(cb_max);
-            FM.Children.Add(fm_max);
+            CB.Children.Add(CB_MAX);
+            FM.Children.Add(FM_MAX);
 
             for (int i = 0; i < CB_titles.Length; i++)
             {
@@ -237,8 +234,6 @@ namespace sollaria
                                   MainWindow.curr_language == MainWindow.App_Language.EN ? "View inspection info" : "查看检查信息";
             Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工");
             Max_holder.Visibility = Visibility.Visible;
-            Button save_but = Save_Button;
-            Button quit_but = Quit_Save_Button;
             curr = curr_state.CB;
             Max_show.Children.Clear();
             double[] db = String_to_DoubleList(sollaria.Properties.Settings.Default.CB_max_values);
@@ -275,8 +270,8 @@ namespace sollaria
 
 
             }
-            Max_show.Children.Add(save_but);
-            Max_show.Children.Add(quit_but);
+            Max_show.Children.Add(Save_Button);
+            Max_show.Children.Add(Quit_Save_Button);
         }
 
         private void FM_MAX_Click(object sender, RoutedEventArgs e)
@@ -285,8 +280,6 @@ namespace sollaria
             Data_Grid1.Visibility = Visibility.Collapsed;
             Data_Button.Content = "查看检查信息";
             Max_holder.Visibility = Visibility.Visible;
-            Button save_but = Save_Button;
-            Button quit_but = Quit_Save_Button;
             curr = curr_state.FM;
             Max_show.Children.Clear();
             var db = String_to_DoubleList(sollaria.Properties.Settings.Default.FM_max_values);
@@ -322,8 +315,8 @@ namespace sollaria
 
 
             }
-            Max_show.Children.Add(save_but);
-            Max_show.Children.Add(quit_but);
+            Max_show.Children.Add(Save_Button);
+            Max_show.Children.Add(Quit_Save_Button);
         }
 
         private static double[] String_to_DoubleList(string s)
@@ -419,18 +412,13 @@ namespace sollaria
 
                     while (reader.Read())
                     {
-                        Data da = null;
-
-                        da = new Data()
+                        Data da = new Data()
                         {
                             date = reader.GetDateTime(0).ToString("yyyy/MM/dd HH:mm:ss"),
                             Name = reader.GetString(1).ToString(),
                             info = reader.GetString(2).ToString(),
                         };
-                        if (da != null)
-                        {
-                            li.Add(da);
-                        }
+                        li.Add(da);
                     }
                 }
             }
@@ -452,19 +440,14 @@ namespace sollaria
 
                     while (reader.Read())
                     {
-                        Worker da = null;
-
-                        da = new Worker()
+                        Worker da = new Worker()
                         {
                             name = reader.GetString(0).ToString(),
                             id = reader.GetString(1).ToString(),
                             dev = reader.GetString(2).ToString(),
                             del_id = reader.GetString(1).ToString(),
                         };
-                        if (da != null)
-                        {
-                            li.Add(da);
-                        }
+                        li.Add(da);
                     }
                 }
             }

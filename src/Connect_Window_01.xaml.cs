@@ -90,12 +90,9 @@ namespace sollaria
 
             ClientSocket.Connect(endPoint);
             info.Text += "效验\n";
-            bool hex = true;
             byte[] message = merge(new byte[] { 0x55 }, tcp_function(0));
             ClientSocket.Send(message);
             info.Text += "发送消息为:" + Encoding.ASCII.GetString(message);
-
-            byte[] receive = new byte[1024];
 
             ClientSocket.Close();
         }
@@ -128,9 +125,6 @@ namespace sollaria
         private void sent_msg()
         {
             info.Text += "开始发送消息";
-            string msg = inputer1.Text;
-            bool hex = false;
-            byte[] message = hex ? StrToHexByte(msg) : Encoding.UTF8.GetBytes(msg);
             byte[] temp = merge(new byte[] { 0x55 }, StrToHexByte(func_code.Text));
             temp = merge(temp, StrToHexByte(W_num_code.Text));
             temp = merge(temp, StrToHexByte(W_pos_code.Text));
@@ -164,10 +158,8 @@ namespace sollaria
 
         async Task Wait_ret()
         {
-            byte[] receive = new byte[1024];
             state.Text = "等待回码";
-            TaskCompletionSource<bool> tcs = null;
-            tcs = new TaskCompletionSource<bool>();
+            TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
             SocketAsyncEventArgs args = new SocketAsyncEventArgs();
             args.SetBuffer(new byte[1024], 0, 1024);
             args.Completed += (_, __) => tcs.SetResult(true);
@@ -200,12 +192,8 @@ namespace sollaria
             }
 
             info.Text += "开始发送消息";
-            string msg = inputer1.Text;
-            bool hex = false;
-            byte[] message = hex ? StrToHexByte(msg): Encoding.UTF8.GetBytes(msg);
 
-            byte[] temp =message;
-             temp = merge(new byte[] { 0x55 }, StrToHexByte(func_code.Text));
+            byte[] temp = merge(new byte[] { 0x55 }, StrToHexByte(func_code.Text));
             temp = merge(temp, StrToHexByte(W_num_code.Text));
             temp = merge(temp, StrToHexByte(W_pos_code.Text));
             temp = merge(temp, StrToHexByte(emp_box.Text));
@@ -236,10 +224,8 @@ namespace sollaria
 
 
 
-            byte[] receive = new byte[1024];
             state.Text = "等待回码";
-            TaskCompletionSource<bool> tcs = null;
-            tcs = new TaskCompletionSource<bool>();
+            TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
             SocketAsyncEventArgs args = new SocketAsyncEventArgs();
             args.SetBuffer(new byte[1024], 0, 1024);
             args.Completed += (_, __) => tcs.SetResult(true);
@@ -273,8 +259,7 @@ namespace sollaria
 
         public static byte[] StrToHexByte(char c)
         {
-            string hexString;   
-            hexString = c.ToString();
+            string hexString = c.ToString();
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)    
                 hexString += " ";

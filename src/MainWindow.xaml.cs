@@ -507,7 +507,6 @@ namespace sollaria
             data_reset();
             axActProgType39 = new AxActProgTypeLib.AxActProgType();
             int lRetCode;
-            int iLogicalStationNumber = 1;           //局站号指定
             axActProgType39.CreateControl();
             axActUtlType39.CreateControl();
             try
@@ -543,7 +542,6 @@ namespace sollaria
         {
             data_reset();
             axActProgType39 = new AxActProgTypeLib.AxActProgType();
-            int iLogicalStationNumber = 1;           //局站号指定
             axActProgType39.CreateControl();
             axActUtlType39.CreateControl();
             int iReturnCode;
@@ -586,7 +584,6 @@ namespace sollaria
         {
             axActProgType40 = new AxActProgTypeLib.AxActProgType();
             int lRetCode;
-            int iLogicalStationNumber = 1;           //局站号指定
             axActProgType40.CreateControl();
             axActUtlType40.CreateControl();
             try
@@ -887,7 +884,6 @@ namespace sollaria
             {
                 iReturnCode = axActUtlType40.WriteDeviceBlock2(szDeviceName, iSize, ref wData[0]);
             }
-            string str = string.Format("0x{0:x8} [HEX]", iReturnCode);
         }
 
         /// <summary>
@@ -920,7 +916,6 @@ namespace sollaria
             {
                 iReturnCode = axActUtlType39.WriteDeviceBlock2(szDeviceName, iSize, ref wData[0]);
             }
-            string str = string.Format("0x{0:x8} [HEX]", iReturnCode);
         }
 
         /// <summary>
@@ -1248,15 +1243,11 @@ namespace sollaria
         }
         private string normal_padding(string s)
         {
-            string ans = "";
-            ans = read_Double_Data39(s).ToString().PadLeft(6, '0').Substring(0, 6);
-            return ans;
+            return read_Double_Data39(s).ToString().PadLeft(6, '0').Substring(0, 6);
         }
         private string normal_padding40(string s)
         {
-            string ans = "";
-            ans = read_Double_Data40(s).ToString().PadLeft(6, '0').Substring(0, 6);
-            return ans;
+            return read_Double_Data40(s).ToString().PadLeft(6, '0').Substring(0, 6);
         }
         /// <summary>
         /// 页面1 数据更新 
@@ -1515,7 +1506,6 @@ namespace sollaria
             Dispatcher.BeginInvoke(new Action(
                 () =>
                 {
-                    double time_interval = 100;
                     ArrayList show_messages = new ArrayList(warnning_dict.Keys);
                     int i = 0;
                     for (; i < 15; i++)
@@ -1681,16 +1671,11 @@ string Info =
                     (curr_language == App_Language.ZH) ? "产品说明: \n" : (curr_language == App_Language.EN) ? "Product Info: \n" : "产品说明: \n";
 int Number_curr = 989;
 int Number_total = 999;
-int Number_bar = 999;
-int Connect_Status = 2;
-int product_data_id = 1;
-int model_id = 1;
 DateTime Time = DateTime.Now;
 if (connected)
 {
     Product = ((curr_language == App_Language.ZH) ? "产品号: " : (curr_language == App_Language.EN) ? "Product ID: " : "产品号: ") + int.Parse(read_Data39("D800")[0]).ToString();
     int E_Product = read_Double_Data40("D1025");
-    int E_product_all = 6690;
     Info =
                     (curr_language == App_Language.ZH) ? "产品说明: \n" : (curr_language == App_Language.EN) ? "Product Info: \n" : "产品说明: \n";
     byte[] p_n_m = new byte[2];
@@ -1985,8 +1970,6 @@ if (connected)
                                     using (var command = sqlite.CreateCommand())
                                     {
                                         //重码判断
-                                        var Rn = new Random();
-                                        var builder = new StringBuilder();
                                         command.CommandText = "SELECT EXISTS(SELECT 1 FROM Items WHERE Code = @code)";
                                         command.Parameters.AddWithValue("@code", last_Scan_Code);
                                         isDuplicate = (long)command.ExecuteScalar() > 0;
@@ -2282,7 +2265,6 @@ if (connected)
                                         Properties.Settings.Default.Save();
                                     }
                                     double[] OEE_data = new double[4];
-                                    double quant_buffer = 0;
                                     switch (get_shift())
                                     {
                                         case 1: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift1_Running_exps; OEE_data[1] = (double)shifts_products[0] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[0]);OEE_data[2] = (shifts_products[0] - shift_product_defective) / (double)shifts_products[0]; break;

@@ -66,13 +66,12 @@ namespace sollaria
             {
                 if (MessageBox.Show(Registered_error + "\n是否覆盖注册?","警告", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    string temp3;
                     sqlite.Open();
                     using (var transaction = sqlite.BeginTransaction())
                     {
                         using (var command = sqlite.CreateCommand())
                         {
-                            command.CommandText = temp3 = "Update Worker Set Name = @name, dep = @dep Where id = @id";
+                            command.CommandText = "Update Worker Set Name = @name, dep = @dep Where id = @id";
                             command.Parameters.AddWithValue("@name", Name_input.Text);
                             command.Parameters.AddWithValue("@dep", registered_dep.Text);
                             command.Parameters.AddWithValue("@id", Worker_ID_input.Text);
@@ -89,13 +88,12 @@ namespace sollaria
             }
             else
             {
-                string temp3;
                 sqlite.Open();
                 using (var transaction = sqlite.BeginTransaction())
                 {
                     using (var command = sqlite.CreateCommand())
                     {
-                        command.CommandText = temp3 = "INSERT INTO Worker VALUES (@name, @id, @dep)";
+                        command.CommandText = "INSERT INTO Worker VALUES (@name, @id, @dep)";
                         command.Parameters.AddWithValue("@name", Name_input.Text);
                         command.Parameters.AddWithValue("@id", Worker_ID_input.Text);
                         command.Parameters.AddWithValue("@dep", registered_dep.Text);
