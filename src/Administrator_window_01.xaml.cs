@@ -415,8 +415,8 @@ namespace sollaria
                         Data da = new Data()
                         {
                             date = reader.GetDateTime(0).ToString("yyyy/MM/dd HH:mm:ss"),
-                            Name = reader.GetString(1).ToString(),
-                            info = reader.GetString(2).ToString(),
+                            Name = reader.GetString(1),
+                            info = reader.GetString(2),
                         };
                         li.Add(da);
                     }
@@ -442,10 +442,10 @@ namespace sollaria
                     {
                         Worker da = new Worker()
                         {
-                            name = reader.GetString(0).ToString(),
-                            id = reader.GetString(1).ToString(),
-                            dev = reader.GetString(2).ToString(),
-                            del_id = reader.GetString(1).ToString(),
+                            name = reader.GetString(0),
+                            id = reader.GetString(1),
+                            dev = reader.GetString(2),
+                            del_id = reader.GetString(1),
                         };
                         li.Add(da);
                     }

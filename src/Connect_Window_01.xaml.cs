@@ -344,7 +344,7 @@ namespace sollaria
         private void OK_Checked(object sender, RoutedEventArgs e)
         {
             qualification = (byte)(OK.IsChecked.Value ? 0x00 : 1);
-            OK_code.Text = (OK.IsChecked.Value?"00":"01").ToString() ;
+            OK_code.Text = OK.IsChecked.Value ? "00" : "01";
         }
 
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
@@ -360,7 +360,7 @@ namespace sollaria
         private void OK_Unchecked(object sender, RoutedEventArgs e)
         {
             qualification = (byte)(OK.IsChecked.Value ? 0x00 : 1);
-            OK_code.Text = (OK.IsChecked.Value ? "00" : "01").ToString();
+            OK_code.Text = OK.IsChecked.Value ? "00" : "01";
         }
 
         private void clear_Click_1(object sender, RoutedEventArgs e)

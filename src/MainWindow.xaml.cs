@@ -1692,7 +1692,7 @@ if (connected)
         p_n_m[1] = (byte)(item / 256);
         if(p_n_m[0] > 0 | p_n_m[1] > 0)
         {
-            ans += Convert.ToString(Encoding.ASCII.GetString(p_n_m));
+            ans += Encoding.ASCII.GetString(p_n_m);
         }
        
     }
@@ -2267,9 +2267,9 @@ if (connected)
                                     double[] OEE_data = new double[4];
                                     switch (get_shift())
                                     {
-                                        case 1: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift1_Running_exps; OEE_data[1] = (double)shifts_products[0] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[0]);OEE_data[2] = (shifts_products[0] - shift_product_defective) / (double)shifts_products[0]; break;
-                                        case 2: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift2_Running_exps; OEE_data[1] = (double)shifts_products[1] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[1]);OEE_data[2] = (shifts_products[1] - shift_product_defective) / (double)shifts_products[1]; break;
-                                        case 3: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift3_Running_exps; OEE_data[1] = (double)shifts_products[2] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[2]);OEE_data[2] = (shifts_products[2] - shift_product_defective) / (double)shifts_products[2]; break;
+                                        case 1: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift1_Running_exps; OEE_data[1] = shifts_products[0] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[0]);OEE_data[2] = (shifts_products[0] - shift_product_defective) / shifts_products[0]; break;
+                                        case 2: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift2_Running_exps; OEE_data[1] = shifts_products[1] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[1]);OEE_data[2] = (shifts_products[1] - shift_product_defective) / shifts_products[1]; break;
+                                        case 3: OEE_data[0] = (double)Properties.Settings.Default.Curr_Shift_Time_Passed / 3600 / Properties.Settings.Default.Shift3_Running_exps; OEE_data[1] = shifts_products[2] / (get_shift_Percentage()*String_to_DoubleList(Properties.Settings.Default.Product_exps)[2]);OEE_data[2] = (shifts_products[2] - shift_product_defective) / shifts_products[2]; break;
                                     }
                                     
                                     for (int i = 0; i < OEE_data.Length; i++)
