@@ -1583,7 +1583,7 @@ namespace sollaria
                             }
                                 for (int x = 14; x >= 0; x--)
                                 {
-                                    if (change >= Math.Pow(2, (double)x))
+                                    if (change >= pows_2[x])
                                     {
                                         string new_var = "FM_" + (j * 16 + x).ToString();
                                         change -= pows_2[x];

@@ -435,12 +435,12 @@ namespace sollaria
                 }
             }
 
-            Errors_info = JsonConvert.DeserializeObject<Dictionary<string, string>>(Readjson((int)MainWindow.curr_language == 0 ? "Errors.json" : "Errors_EN.json"));
+            Errors_info = JsonConvert.DeserializeObject<Dictionary<string, string>>(Readjson(MainWindow.curr_language == MainWindow.App_Language.ZH ? "Errors.json" : "Errors_EN.json"));
             this.Loaded += Language_wait;
         }
         void Language_init(MainWindow.App_Language app_Language)
         {
-            Errors_info = JsonConvert.DeserializeObject<Dictionary<string, string>>(Readjson((int)MainWindow.curr_language == 0 ? "Errors.json" : "Errors_EN.json"));
+            Errors_info = JsonConvert.DeserializeObject<Dictionary<string, string>>(Readjson(MainWindow.curr_language == MainWindow.App_Language.ZH ? "Errors.json" : "Errors_EN.json"));
             switch (app_Language)
             {
                 case MainWindow.App_Language.ZH:
@@ -795,7 +795,7 @@ namespace sollaria
                             else
                             {
                                 Is_time_interval = false;
-                                MessageBox.Show((int)MainWindow.curr_language == 0 ? "统计报警记录需要选定日期" : "Statistical alarm records must select a period of time");
+                                MessageBox.Show(MainWindow.curr_language == MainWindow.App_Language.ZH ? "统计报警记录需要选定日期" : "Statistical alarm records must select a period of time");
                                 DatePickers.Visibility = Visibility.Visible;
                                 W2_switch_button.IsChecked = false;
                                 no_period = true;
