@@ -1758,23 +1758,22 @@ if (connected)
         /// </summary>
         private void Logo1()
         {
-            Storyboard storyBoard = new Storyboard();
             //创建一个缩放动画。
-            ScaleTransform rotateTransform = new ScaleTransform();
+            ScaleTransform scaleTransform = new ScaleTransform();
             DoubleAnimation doubleanimat = new DoubleAnimation();
             //设置动画对象。
-            logo_pic.RenderTransform = rotateTransform;
+            logo_pic.RenderTransform = scaleTransform;
             //设置缩放动画。
-            rotateTransform.CenterX = logo_pic.Width / 2;
-            rotateTransform.CenterY = logo_pic.Height / 2;
-            rotateTransform.ScaleX = 1;
-            rotateTransform.ScaleY = 1;
+            scaleTransform.CenterX = logo_pic.Width / 2;
+            scaleTransform.CenterY = logo_pic.Height / 2;
+            scaleTransform.ScaleX = 1;
+            scaleTransform.ScaleY = 1;
             doubleanimat.From = 1;
             doubleanimat.To = -1;
             doubleanimat.Duration = TimeSpan.FromSeconds(0.7);
             doubleanimat.AutoReverse = true;
             doubleanimat.BeginTime = TimeSpan.FromSeconds(1);
-            rotateTransform.BeginAnimation(ScaleTransform.ScaleXProperty, doubleanimat);
+            scaleTransform.BeginAnimation(ScaleTransform.ScaleXProperty, doubleanimat);
         }
         #endregion
         /// <summary>
