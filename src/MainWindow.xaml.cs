@@ -1173,7 +1173,6 @@ namespace sollaria
                 return;
             }
             Func<string, int, byte> cb = delegate (string x, int y) { return BitConverter.GetBytes(read_Double_Data39(x))[y]; };
-            Func<string, byte[]> cb2 = delegate (string x) { return BitConverter.GetBytes(read_Double_Data39(x)); };
             try
             {
                 CW.Not_null();
@@ -2052,7 +2051,6 @@ if (connected)
                         start_log += " Get Code:" + last_Scan_Code;
                         write = true;
                         scannerInput.Text = "";
-                        string M_Code = Properties.Settings.Default.M_Code;
                         //写入
                         Curr_Code = last_Scan_Code;
                         sqlite.Open();
