@@ -1666,54 +1666,54 @@ namespace sollaria
         {
             string Product = 
                     (curr_language == App_Language.ZH) ? "产品号: " : (curr_language == App_Language.EN) ? "Product ID: " : "产品号: ";
-string Info = 
+            string Info = 
                     (curr_language == App_Language.ZH) ? "产品说明: \n" : (curr_language == App_Language.EN) ? "Product Info: \n" : "产品说明: \n";
-int Number_curr = 989;
-int Number_total = 999;
-DateTime Time = DateTime.Now;
-if (connected)
-{
-    Product = ((curr_language == App_Language.ZH) ? "产品号: " : (curr_language == App_Language.EN) ? "Product ID: " : "产品号: ") + int.Parse(read_Data39("D800")[0]).ToString();
-    int E_Product = read_Double_Data40("D1025");
-    Info =
+            int Number_curr = 989;
+            int Number_total = 999;
+            DateTime Time = DateTime.Now;
+            if (connected)
+            {
+                Product = ((curr_language == App_Language.ZH) ? "产品号: " : (curr_language == App_Language.EN) ? "Product ID: " : "产品号: ") + int.Parse(read_Data39("D800")[0]).ToString();
+                int E_Product = read_Double_Data40("D1025");
+                Info =
                     (curr_language == App_Language.ZH) ? "产品说明: \n" : (curr_language == App_Language.EN) ? "Product Info: \n" : "产品说明: \n";
-    byte[] p_n_m = new byte[2];
-    int[] product_num_model = new int[10];
+                byte[] p_n_m = new byte[2];
+                int[] product_num_model = new int[10];
 
-    for (int i = 0; i < 10; i++)
-    {
-        product_num_model[i] = int.Parse(read_Data39("d" + (810+i).ToString())[0]);
-    }
-    string ans = "";
-    foreach (var item in product_num_model)
-    {
-        p_n_m[0] = (byte)(item % 256);
-        p_n_m[1] = (byte)(item / 256);
-        if(p_n_m[0] > 0 | p_n_m[1] > 0)
-        {
-            ans += Encoding.ASCII.GetString(p_n_m);
-        }
-       
-    }
-    if (ans.Length >= 1)
-    {
-        ans = ans.Remove(ans.Length - 1, 1);
-    }
-    curr_Model = ans;
-    Info += curr_Model;
-    E_product.Text = ((curr_language == App_Language.ZH) ? "批次数量: " : (curr_language == App_Language.EN) ? "batch quantity: " : "批次数量: ") + E_Product.ToString();
-    day_product.Text = ((curr_language == App_Language.ZH) ? "白班产量: " : (curr_language == App_Language.EN) ? "Day shift: " : "白班产量: ") + day.ToString();
-    night_product.Text = ((curr_language == App_Language.ZH) ? "夜班产量: " : (curr_language == App_Language.EN) ? "Night shift: " : "夜班产量: ") + night.ToString();
-    shift3_product.Text = ((curr_language == App_Language.ZH) ? "三班产量: " : (curr_language == App_Language.EN) ? "3RD shift: " : "三班产量: ") + shift3.ToString();
-    shift3_product.Visibility = sollaria.Properties.Settings.Default.Three_Shift ? Visibility.Visible : Visibility.Collapsed;
-}
-                Product_Name.Text = Product;
+                for (int i = 0; i < 10; i++)
+                {
+                    product_num_model[i] = int.Parse(read_Data39("d" + (810+i).ToString())[0]);
+                }
+                string ans = "";
+                foreach (var item in product_num_model)
+                {
+                    p_n_m[0] = (byte)(item % 256);
+                    p_n_m[1] = (byte)(item / 256);
+                    if(p_n_m[0] > 0 | p_n_m[1] > 0)
+                    {
+                        ans += Encoding.ASCII.GetString(p_n_m);
+                    }
 
-                Product_Info.Text = Info;
-                Product_Schedule.Text = "当前/计划:"+ Number_curr.ToString() + "/" + Number_total.ToString();
-                Product_bar.Value = Convert.ToDouble(Number_curr) / Number_total * 100;
+                }
+                if (ans.Length >= 1)
+                {
+                    ans = ans.Remove(ans.Length - 1, 1);
+                }
+                curr_Model = ans;
+                Info += curr_Model;
+                E_product.Text = ((curr_language == App_Language.ZH) ? "批次数量: " : (curr_language == App_Language.EN) ? "batch quantity: " : "批次数量: ") + E_Product.ToString();
+                day_product.Text = ((curr_language == App_Language.ZH) ? "白班产量: " : (curr_language == App_Language.EN) ? "Day shift: " : "白班产量: ") + day.ToString();
+                night_product.Text = ((curr_language == App_Language.ZH) ? "夜班产量: " : (curr_language == App_Language.EN) ? "Night shift: " : "夜班产量: ") + night.ToString();
+                shift3_product.Text = ((curr_language == App_Language.ZH) ? "三班产量: " : (curr_language == App_Language.EN) ? "3RD shift: " : "三班产量: ") + shift3.ToString();
+                shift3_product.Visibility = sollaria.Properties.Settings.Default.Three_Shift ? Visibility.Visible : Visibility.Collapsed;
+            }
+            Product_Name.Text = Product;
 
-                Product_Care.Text = "日期: \n" + Time.ToString();
+            Product_Info.Text = Info;
+            Product_Schedule.Text = "当前/计划:"+ Number_curr.ToString() + "/" + Number_total.ToString();
+            Product_bar.Value = Convert.ToDouble(Number_curr) / Number_total * 100;
+
+            Product_Care.Text = "日期: \n" + Time.ToString();
         }
         /// <summary>
         /// 窗口相关
