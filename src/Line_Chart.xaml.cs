@@ -171,7 +171,7 @@ namespace sollaria
 
         private void date_change(object sender, SelectionChangedEventArgs e)
         {
-            if (product.IsChecked == !true)
+            if (product.IsChecked == false)
             {
                 try { product.IsChecked = true; }
                 catch
