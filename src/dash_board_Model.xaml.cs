@@ -138,7 +138,6 @@ namespace sollaria
             }
             else if (per >= 0.95)
             {
-                Brush z = new SolidColorBrush(Color.FromRgb(255, 0, 0));
                 curr_value.Point = m.Transform(p);
                 var z1 = new RadialGradientBrush(Color.FromRgb(100, 0, 0), Color.FromRgb(255, 0, 0));
                 z1.Center = new Point(0.5, 1);
@@ -152,7 +151,6 @@ namespace sollaria
             }
             else
             {
-                Brush z = new SolidColorBrush(Color.FromRgb(255, 0, 0));
                 curr_value.Point = m.Transform(p);
                 var z1 = new RadialGradientBrush(Color.FromRgb(200, 200, 0), Color.FromRgb(255, 255, 150));
                 z1.Center = new Point(0.5, 1);
