@@ -22,7 +22,7 @@ namespace sollaria
             InitializeComponent();
             password_box.Visibility = Visibility.Visible;
             Geng_CheckBox();
-            TextBoxComment();
+            TextBox_KeyDown_init();
             if (sollaria.Properties.Settings.Default.Test＿Mode)
             {
                 password_box.Visibility= Visibility.Collapsed;
@@ -218,7 +218,7 @@ namespace sollaria
 
         double default_max_value = 100000;
 
-        private void TextBoxComment()
+        private void TextBox_KeyDown_init()
         {
             this.password_inputer.KeyDown += this.Login_Input_KeyDown;
         }

@@ -277,7 +277,7 @@ namespace sollaria
             Logo1();
             Logo3();
             Product_editer(0,0,0);
-            TextBoxComment();
+            TextBox_KeyDown_init();
             color_init();
             init_shift_list();
             Closing += normal_end;
@@ -1012,7 +1012,7 @@ namespace sollaria
         /// <summary>
         /// 按键关注
         /// </summary>
-        private void TextBoxComment()
+        private void TextBox_KeyDown_init()
         {
             Worker_Num_Input.KeyDown += new System.Windows.Input.KeyEventHandler(Worker_Num_Input_KeyDown);
         }
