@@ -1898,19 +1898,10 @@ namespace sollaria
         /// <param name="e"></param>
         private async void Code_ScannerAsync(object sender, EventArgs e)
         {
-            string start_log = string.Format("{0:F}", DateTime.Now);
-            bool write = false;
             bool new_sign = false;
             int Scanner_sign = int.Parse(read_Data39("D691")[0]);
-            if (last_Scanner_sign == -1)
-            {
-                start_log += string.Format(" Init Sign:{0}", Scanner_sign);
-                write=true;
-            }
             if (last_Scanner_sign != Scanner_sign)
             {
-                start_log += string.Format(" Get Sign:{0}", Scanner_sign);
-                write = true;
                 new_sign = true;
                 last_Scanner_sign = Scanner_sign;
             }
@@ -1955,8 +1946,6 @@ namespace sollaria
                         //两次读取一致时视为扫码完成
                         if (last_Scan_Code == scannerInput.Password && scannerInput.Password != "")
                         {
-                            start_log += " Get Code:" + last_Scan_Code;
-                            write = true;
                             scannerInput.Text = "";
                             string M_Code = Properties.Settings.Default.M_Code;
                             if (last_Scan_Code.Length == Properties.Settings.Default.Code_Length && last_Scan_Code.Substring(Properties.Settings.Default.M_Code_Start,M_Code.Length) == M_Code)
@@ -1976,7 +1965,6 @@ namespace sollaria
                                 }
                                 sqlite.Close();
 
-                                start_log += string.Format(" Get isDuplicate:{0}", isDuplicate);
                                 if (isDuplicate)
                                     {
                                         Msg_Box_isDuplicate = true;
@@ -2048,8 +2036,6 @@ namespace sollaria
                     //两次读取一致时视为扫码完成
                     if (last_Scan_Code == scannerInput.Password && scannerInput.Password != "")
                     {
-                        start_log += " Get Code:" + last_Scan_Code;
-                        write = true;
                         scannerInput.Text = "";
                         //写入
                         Curr_Code = last_Scan_Code;
