@@ -67,7 +67,7 @@ namespace sollaria
                             }
                             catch
                             {
-                                long_connect();
+                                re_connect();
                             }
                         });
                         Thread.Sleep(5000);
@@ -114,6 +114,21 @@ namespace sollaria
             IPEndPoint endPoint = new IPEndPoint(ip, port);
 
             ClientSocket.Connect(endPoint);
+        }
+
+        /// <summary>
+        /// 重新连接, 失败时在状态栏显示原因
+        /// </summary>
+        private void re_connect()
+        {
+            try
+            {
+                long_connect();
+            }
+            catch (Exception ex)
+            {
+                state.Text = "连接失败:" + ex.Message;
+            }
         }
 
         private void end_connect(Object sender,System.ComponentModel.CancelEventArgs e)
@@ -330,7 +345,7 @@ namespace sollaria
             }
             catch
             {
-                long_connect();
+                re_connect();
             }
 
 
