@@ -386,7 +386,10 @@ namespace sollaria
         private void refresh_Click(object sender, RoutedEventArgs e)
         {
             IP = ip_box.Text;
-            port = int.Parse(port_box.Text);
+            if (int.TryParse(port_box.Text, out int new_port))
+                port = new_port;
+            else
+                state.Text = "端口格式有误";
         }
 
         public void Not_null()
