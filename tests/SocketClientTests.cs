@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -48,8 +49,8 @@ namespace sollaria.Tests
             try
             {
                 var client = new SocketUtil.SocketClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-                var received = new TaskCompletionSource<byte[]>();
-                client.OnmessageEvent += bytes => received.TrySetResult(bytes);
+                var received = new BlockingCollection<byte[]>();
+                client.OnmessageEvent += bytes => received.Add(bytes);
 
                 Assert.True(client.Connect());
                 using TcpClient server = await listener.AcceptTcpClientAsync().WaitAsync(timeout);
@@ -60,7 +61,13 @@ namespace sollaria.Tests
 
                 byte[] message = { 1, 2, 3, 4, 5, 6, 7, 8 };
                 stream.Write(message, 0, message.Length);
-                Assert.Equal(message, await received.Task.WaitAsync(timeout));
+                Assert.True(received.TryTake(out byte[] bytes, timeout));
+                Assert.Equal(message, bytes);
+
+                //少于8字节的消息只交出收到的字节
+                stream.Write(message, 0, 3);
+                Assert.True(received.TryTake(out bytes, timeout));
+                Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
             }
             finally
             {

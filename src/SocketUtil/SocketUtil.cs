@@ -73,6 +73,7 @@ namespace SocketUtil
                 i = stream.Read(bytes, 0, bytes.Length);
                 if (i == 0)
                     break;
+                Array.Resize(ref bytes, i);
                 OnmessageEvent?.Invoke(bytes);
             }
         }
