@@ -265,7 +265,7 @@ namespace sollaria
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)  
-                hexString += " ";
+                hexString = "0" + hexString;
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)
                 returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
