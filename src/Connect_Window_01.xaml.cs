@@ -277,7 +277,7 @@ namespace sollaria
             string hexString = c.ToString();
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)    
-                hexString += " ";
+                hexString = "0" + hexString;
             byte[] returnBytes = new byte[hexString.Length / 2];   //返回长度
             for (int i = 0; i < returnBytes.Length; i++)      //输出为十六进制
                 returnBytes[i] = Convert.ToByte(hexString.Substring(i * 2, 2), 16);
