@@ -65,9 +65,13 @@ namespace sollaria
                             {
                                 sent_msg();
                             }
-                            catch
+                            catch (SocketException)
                             {
                                 re_connect();
+                            }
+                            catch (Exception ex)
+                            {
+                                state.Text = "发送失败:" + ex.Message;
                             }
                         });
                         Thread.Sleep(5000);
@@ -343,9 +347,13 @@ namespace sollaria
             {
                 sent_msg();
             }
-            catch
+            catch (SocketException)
             {
                 re_connect();
+            }
+            catch (Exception ex)
+            {
+                state.Text = "发送失败:" + ex.Message;
             }
 
 
