@@ -338,6 +338,8 @@ namespace sollaria
 
         private byte[] Padding(int i,byte[] b)
         {
+            if (b.Length > i)
+                throw new ArgumentException("文本超过" + i + "字节");
             return merge(b, new byte[i-b.Length]);
         }
 
