@@ -31,6 +31,7 @@ namespace sollaria
         public Connect_Window_01()
         {
             InitializeComponent();
+            this.Closing += end_connect;
             try
             {
                 long_connect();
@@ -38,11 +39,10 @@ namespace sollaria
                 {
                 }
                 auto_send();
-                this.Closing += end_connect;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                state.Text = "连接失败:" + ex.Message;
             }
         }
 
@@ -137,7 +137,7 @@ namespace sollaria
 
         private void end_connect(Object sender,System.ComponentModel.CancelEventArgs e)
         {
-            ClientSocket.Close();
+            ClientSocket?.Close();
             state.Text = "通讯完毕";
         }
 
