@@ -114,6 +114,7 @@ namespace sollaria
         private void long_connect()
         {
             IPAddress ip = IPAddress.Parse(IP);
+            ClientSocket?.Close();
             ClientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPEndPoint endPoint = new IPEndPoint(ip, port);
 
