@@ -185,7 +185,7 @@ namespace sollaria
             args.Completed += (_, __) => tcs.SetResult(true);
             if (ClientSocket.ReceiveAsync(args))
                 await tcs.Task;
-            info.Text += "接收消息为：" + Encoding.ASCII.GetString(args.Buffer);
+            info.Text += "接收消息为：" + Encoding.ASCII.GetString(args.Buffer, 0, args.BytesTransferred);
             foreach (byte bt in args.Buffer.Take(4))
             {
                 info.Text += "\n" + bt.ToString("x2");
@@ -251,7 +251,7 @@ namespace sollaria
             args.Completed += (_, __) => tcs.SetResult(true);
             if (ClientSocket.ReceiveAsync(args))
                 await tcs.Task;
-            info.Text += "接收消息为：" + Encoding.ASCII.GetString(args.Buffer);
+            info.Text += "接收消息为：" + Encoding.ASCII.GetString(args.Buffer, 0, args.BytesTransferred);
             foreach (byte bt in args.Buffer.Take(4))
             {
                 info.Text += "\n" + bt.ToString("x2");
