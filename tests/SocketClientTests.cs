@@ -119,11 +119,12 @@ namespace sollaria.Tests
                 Assert.Equal(message.Length, lengths.Sum());
 
                 NetworkStream stream = server.GetStream();
-                client.SocketSend(new byte[] { 0x55, 0xff });
+                Assert.True(client.SocketSend(new byte[] { 0x55, 0xff }));
                 Assert.Equal(new byte[] { 0x55, 0xff }, await Read(stream, 2));
 
                 Assert.True(client.SocketBreak());
                 Assert.Empty(await Read(stream, 1));
+                Assert.False(client.SocketSend(new byte[] { 0x55 }));
             }
             finally
             {

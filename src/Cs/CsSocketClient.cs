@@ -111,16 +111,22 @@ namespace Cs
         /// <summary>
         /// 客户端发送消息
         /// </summary>
-        public void SocketSend(byte[] buf)
+        /// <returns>成功返回true 失败返回false</returns>
+        public bool SocketSend(byte[] buf)
         {
             try
             {
                 if (m_TcpClient!=null && m_TcpClient.Connected)              
+                {
                     m_TcpClient.Send(buf);
+                    return true;
+                }
+                return false;
             }
             catch (Exception c)
             {
                 Debug.WriteLine(c.Message);
+                return false;
             }
         }
     }
