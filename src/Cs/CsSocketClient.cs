@@ -93,11 +93,13 @@ namespace Cs
         /// </summary>
         public bool SocketBreak() 
         {
+            //接收线程可能随时把 m_TcpClient 置为null: 只读一次
+            Socket client = m_TcpClient;
             try
             {
-                if (m_TcpClient!=null && m_TcpClient.Connected)
+                if (client!=null && client.Connected)
                 {
-                    m_TcpClient.Shutdown(SocketShutdown.Both);
+                    client.Shutdown(SocketShutdown.Both);
                     return true;
                 }
                 return false;
@@ -114,11 +116,12 @@ namespace Cs
         /// <returns>成功返回true 失败返回false</returns>
         public bool SocketSend(byte[] buf)
         {
+            Socket client = m_TcpClient;
             try
             {
-                if (m_TcpClient!=null && m_TcpClient.Connected)              
+                if (client!=null && client.Connected)              
                 {
-                    m_TcpClient.Send(buf);
+                    client.Send(buf);
                     return true;
                 }
                 return false;
