@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -125,6 +126,40 @@ namespace sollaria.Tests
                 Assert.True(client.SocketBreak());
                 Assert.Empty(await Read(stream, 1));
                 Assert.False(client.SocketSend(new byte[] { 0x55 }));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public async Task CsSocketClient_connect_again_while_data_waits_keeps_the_connection()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var client = new Cs.CsSocketClient();
+                var in_callback = new TaskCompletionSource<bool>();
+                var release = new ManualResetEventSlim();
+                client.SendReceEnvent += (buf, length) =>
+                {
+                    in_callback.TrySetResult(true);
+                    release.Wait(timeout);
+                };
+                var ip = new Cs.CsSocketClient.SocketClientIP { strIpAddress = "127.0.0.1", nPort = ((IPEndPoint)listener.LocalEndpoint).Port };
+                Assert.True(client.SocketConnect(ip));
+                using TcpClient server = await listener.AcceptTcpClientAsync().WaitAsync(timeout);
+
+                //接收线程停在回调中时, 第二条消息留在套接字中未读
+                server.GetStream().Write(new byte[] { 1 }, 0, 1);
+                await in_callback.Task.WaitAsync(timeout);
+                server.GetStream().Write(new byte[] { 2 }, 0, 1);
+                Assert.True(SpinWait.SpinUntil(() => client.m_TcpClient.Available > 0, timeout));
+
+                Assert.False(client.SocketConnect(ip));
+                release.Set();
             }
             finally
             {

@@ -3,6 +3,7 @@ using System.Net.Sockets;
 using System.Net;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Threading;
 
 namespace Cs
 {
@@ -37,28 +38,31 @@ namespace Cs
         /// </summary>
         private void ReceServiceDataClick(object sender, DoWorkEventArgs e)
         {
+            //本线程只用启动它的线程对象与套接字: 重新连接后字段已换成新的
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            Socket client = (Socket)e.Argument;
             try
             {
-                while (!m_ReceServiceBuf_BackgroundWorker.CancellationPending)
+                while (!worker.CancellationPending)
                 {
-                    if (m_TcpClient.Poll(10, SelectMode.SelectRead) && m_TcpClient.Available == 0)
+                    if (client.Poll(10, SelectMode.SelectRead) && client.Available == 0)
                     {
-                        m_ReceServiceBuf_BackgroundWorker.CancelAsync();
+                        worker.CancelAsync();
                         break;
                     }
                     byte[] ReceDataBuf = new byte[4096];
-                    int nLenght = m_TcpClient.Receive(ReceDataBuf);
+                    int nLenght = client.Receive(ReceDataBuf);
                     SendReceEnvent(ReceDataBuf, nLenght);
                 }
-                m_TcpClient.Shutdown(SocketShutdown.Both);
-                m_TcpClient.Close();
-                m_TcpClient = null;
+                client.Shutdown(SocketShutdown.Both);
+                client.Close();
+                Interlocked.CompareExchange(ref m_TcpClient, null, client);
             }
             catch (Exception c)
             {
                 Debug.WriteLine(c.Message);
-                m_TcpClient.Close();
-                m_TcpClient = null;
+                client.Close();
+                Interlocked.CompareExchange(ref m_TcpClient, null, client);
             }
         }
         /// <summary>
@@ -68,14 +72,14 @@ namespace Cs
         {
             try
             {
-                if (m_TcpClient == null || m_TcpClient.Poll(10, SelectMode.SelectRead))
+                if (m_TcpClient == null || (m_TcpClient.Poll(10, SelectMode.SelectRead) && m_TcpClient.Available == 0))
                 {
                     m_TcpClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     m_TcpClient.Connect(new IPEndPoint(IPAddress.Parse(ClientIP.strIpAddress), ClientIP.nPort));
                     m_ReceServiceBuf_BackgroundWorker = new BackgroundWorker();
                     m_ReceServiceBuf_BackgroundWorker.DoWork += new DoWorkEventHandler(ReceServiceDataClick);
                     m_ReceServiceBuf_BackgroundWorker.WorkerSupportsCancellation = true;
-                    m_ReceServiceBuf_BackgroundWorker.RunWorkerAsync();
+                    m_ReceServiceBuf_BackgroundWorker.RunWorkerAsync(m_TcpClient);
                     return true;
                 }
                 else
