@@ -69,6 +69,10 @@ namespace sollaria.Tests
                 stream.Write(message, 0, 3);
                 Assert.True(received.TryTake(out bytes, timeout));
                 Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
+
+                //服务器关闭连接后, 客户端也关闭它的一端
+                server.Client.Shutdown(SocketShutdown.Send);
+                Assert.Empty(await Read(stream, 1));
             }
             finally
             {

@@ -65,7 +65,8 @@ namespace SocketUtil
         /// </summary>
         public void ReceiveMessage()
         {
-            var stream = _tcpClient.GetStream();
+            var tcpClient = _tcpClient;
+            var stream = tcpClient.GetStream();
             int i;
             while (true)
             {
@@ -76,6 +77,8 @@ namespace SocketUtil
                 Array.Resize(ref bytes, i);
                 OnmessageEvent?.Invoke(bytes);
             }
+            //服务器已关闭连接: 关闭本次连接的客户端与其流
+            tcpClient.Close();
         }
 
         /// <summary>
