@@ -774,7 +774,7 @@ namespace sollaria
             {
                 connected39 = false;
                 connect_check();
-                return new string[] { "123" };
+                return new string[] { "0" };
             }
         }
 
@@ -824,7 +824,7 @@ namespace sollaria
             {
                 connected40 = false;
                 connect_check();
-                return new string[] { "123" };
+                return new string[] { "0" };
             }
         }
 
@@ -2120,6 +2120,7 @@ namespace sollaria
                 }
                 int change = int.Parse(read_Data39("D378")[0]);
                 int change_defective = int.Parse(read_Data39("D404")[0]);
+                if(!connected39) return;
                 if (count < 0)
                 {
                     count = change;
