@@ -346,12 +346,12 @@ namespace sollaria
             {
                 if (item is TextBox)
                 {
-                    if (!double.TryParse((item as TextBox).Text, out _))
+                    if (!double.TryParse((item as TextBox).Text, out double value))
                     {
                         MessageBox.Show(MainWindow.curr_language == MainWindow.App_Language.EN ? "The maximum value format is incorrect" : "最大值格式有误", "提示");
                         return;
                     }
-                    str.Add((item as TextBox).Text);
+                    str.Add(value.ToString());
                 }
             }
 

@@ -40,11 +40,12 @@ namespace sollaria
 
         private void Save_Button_Click(object sender, RoutedEventArgs e)
         {
+            double[] exps = new double[3];
             try
             {
-                double.Parse(Shift1_exp.Text);
-                double.Parse(Shift2_exp.Text);
-                double.Parse(Shift3_exp.Text);
+                exps[0] = double.Parse(Shift1_exp.Text);
+                exps[1] = double.Parse(Shift2_exp.Text);
+                exps[2] = double.Parse(Shift3_exp.Text);
             }
             catch
             {
@@ -52,7 +53,7 @@ namespace sollaria
                 return;
 
             }
-            Properties.Settings.Default.Product_exps = Shift1_exp.Text + "," + Shift2_exp.Text + "," + Shift3_exp.Text;
+            Properties.Settings.Default.Product_exps = string.Join(",", exps);
             Properties.Settings.Default.Save();
             MessageBox.Show("存储成功");
 
