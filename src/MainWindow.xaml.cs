@@ -859,7 +859,8 @@ namespace sollaria
         /// </summary>
         /// <param name="szDeviceName"></param>
         /// <param name="input"></param>
-        private void write_Data40(string szDeviceName, string input)
+        /// <returns>成功返回true 失败返回false</returns>
+        private bool write_Data40(string szDeviceName, string input)
         {
             int iReturnCode;
             int iSize = 1;
@@ -884,6 +885,7 @@ namespace sollaria
             {
                 iReturnCode = axActUtlType40.WriteDeviceBlock2(szDeviceName, iSize, ref wData[0]);
             }
+            return iReturnCode == 0;
         }
 
         /// <summary>
@@ -891,7 +893,8 @@ namespace sollaria
         /// </summary>
         /// <param name="szDeviceName"></param>
         /// <param name="input"></param>
-        private void write_Data39(string szDeviceName, string input)
+        /// <returns>成功返回true 失败返回false</returns>
+        private bool write_Data39(string szDeviceName, string input)
         {
             int iReturnCode;
             int iSize = 1;
@@ -916,6 +919,7 @@ namespace sollaria
             {
                 iReturnCode = axActUtlType39.WriteDeviceBlock2(szDeviceName, iSize, ref wData[0]);
             }
+            return iReturnCode == 0;
         }
 
         /// <summary>
@@ -923,11 +927,12 @@ namespace sollaria
         /// </summary>
         /// <param name="szDeviceName"></param>
         /// <param name="input"></param>
-        private void write_Double_Data39(string szDeviceName, string input)
+        /// <returns>两个字都写入成功返回true</returns>
+        private bool write_Double_Data39(string szDeviceName, string input)
         {
-            write_Data39(szDeviceName, input);
+            bool written = write_Data39(szDeviceName, input);
             string szDeviceName2 = szDeviceName[0].ToString() + (int.Parse(szDeviceName.Substring(1)) + 1).ToString();
-            write_Data39(szDeviceName2, input);
+            return write_Data39(szDeviceName2, input) && written;
         }
 
         /// <summary>
@@ -935,11 +940,12 @@ namespace sollaria
         /// </summary>
         /// <param name="szDeviceName"></param>
         /// <param name="input"></param>
-        private void write_Double_Data40(string szDeviceName, string input)
+        /// <returns>两个字都写入成功返回true</returns>
+        private bool write_Double_Data40(string szDeviceName, string input)
         {
-            write_Data40(szDeviceName, input);
+            bool written = write_Data40(szDeviceName, input);
             string szDeviceName2 = szDeviceName[0].ToString() + (int.Parse(szDeviceName.Substring(1)) + 1).ToString();
-            write_Data40(szDeviceName2, input);
+            return write_Data40(szDeviceName2, input) && written;
         }
 
         /// <summary>
@@ -1070,21 +1076,22 @@ namespace sollaria
         /// </summary>
         public void Clear_data(List<string> Check_list)
         {
+            bool reset = true;
             foreach (string item in Check_list)
             {
                 if (item[0] == 'C')
                 {
-                    write_Double_Data39(CB_registers[int.Parse(item.Substring(2))], "0");
+                    reset &= write_Double_Data39(CB_registers[int.Parse(item.Substring(2))], "0");
                 }
                 else if (item[0] == 'F')
                 {
-                    write_Double_Data40(FM_registers[int.Parse(item.Substring(2))], "0");
+                    reset &= write_Double_Data40(FM_registers[int.Parse(item.Substring(2))], "0");
                 }
             }
             switch (curr_language)
             {
-                case App_Language.ZH: MessageBox.Show("所选数据已重置", "提示"); break;
-                case App_Language.EN: MessageBox.Show("Selected data has been reset", "Message"); break;
+                case App_Language.ZH: MessageBox.Show(reset ? "所选数据已重置" : "重置失败", "提示"); break;
+                case App_Language.EN: MessageBox.Show(reset ? "Selected data has been reset" : "Reset failed", "Message"); break;
             }
 
         }
