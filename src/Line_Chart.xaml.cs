@@ -101,63 +101,69 @@ namespace sollaria
 
             DataContext = null;
             sqlite.Open();
-            using (var transaction = sqlite.BeginTransaction())
+            try
             {
-                using (var command = sqlite.CreateCommand())
+                using (var transaction = sqlite.BeginTransaction())
                 {
-                    if (Date_picker == null)
-                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", DateTime.Now, DateTime.Now.AddDays(1));
-                    else if (!Date_picker.SelectedDate.HasValue)
+                    using (var command = sqlite.CreateCommand())
                     {
-                        Date_picker.SelectedDate = DateTime.Now;
-                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", DateTime.Now.AddDays(1 - Math.Max(1, (int)days.Value)), DateTime.Now.AddDays(1));
-                    }
-                    else
-                    {
-                        command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", Date_picker.SelectedDate.Value.AddDays(1 - Math.Max(1, (int)days.Value)), Date_picker.SelectedDate.Value.AddDays(1));
-                    }
-                    var reader = command.ExecuteReader();
-                    ChartValues<double> temp = new ChartValues<double>();
-                    ArrayList temp2 = new ArrayList();
-                    while (reader.Read())
-                    {
-
-                        temp2.Add(reader.GetDateTime(0).ToString("HH"));
-
-                        temp.Add(reader.GetInt32(1));
-                    }
-
-                    Labels = (string[])temp2.ToArray(typeof(string));
-
-                    if (Properties.Settings.Default.Three_Shift)
-                    {
-                        SeriesCollection = new SeriesCollection
-                    {
-                        new LineSeries
+                        if (Date_picker == null)
+                            command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", DateTime.Now, DateTime.Now.AddDays(1));
+                        else if (!Date_picker.SelectedDate.HasValue)
                         {
-                            Title=curr_language== App_Language.ZH?"产量":"products",
-                            LineSmoothness=.3d,
-                            Foreground=new SolidColorBrush(System.Windows.Media.Color.FromRgb(236,173,158)),
-                            Values = temp
+                            Date_picker.SelectedDate = DateTime.Now;
+                            command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", DateTime.Now.AddDays(1 - Math.Max(1, (int)days.Value)), DateTime.Now.AddDays(1));
                         }
-                    };
-                    }
-                    else
-                    {
-                        SeriesCollection = new SeriesCollection
-                    {
-                        new LineSeries
+                        else
                         {
-                            Title=curr_language== App_Language.ZH?"产量":"products",
-                            LineSmoothness=.3d,
-                            Foreground=new SolidColorBrush(System.Windows.Media.Color.FromRgb(236,173,158)),
-                            Values = temp
+                            command.CommandText = string.Format("SElECT * FROM Product where date > \"{0:yyyy-MM-dd}\" and date< \"{1:yyyy-MM-dd}\"", Date_picker.SelectedDate.Value.AddDays(1 - Math.Max(1, (int)days.Value)), Date_picker.SelectedDate.Value.AddDays(1));
                         }
-                    };
+                        using var reader = command.ExecuteReader();
+                        ChartValues<double> temp = new ChartValues<double>();
+                        ArrayList temp2 = new ArrayList();
+                        while (reader.Read())
+                        {
+
+                            temp2.Add(reader.GetDateTime(0).ToString("HH"));
+
+                            temp.Add(reader.GetInt32(1));
+                        }
+
+                        Labels = (string[])temp2.ToArray(typeof(string));
+
+                        if (Properties.Settings.Default.Three_Shift)
+                        {
+                            SeriesCollection = new SeriesCollection
+                        {
+                            new LineSeries
+                            {
+                                Title=curr_language== App_Language.ZH?"产量":"products",
+                                LineSmoothness=.3d,
+                                Foreground=new SolidColorBrush(System.Windows.Media.Color.FromRgb(236,173,158)),
+                                Values = temp
+                            }
+                        };
+                        }
+                        else
+                        {
+                            SeriesCollection = new SeriesCollection
+                        {
+                            new LineSeries
+                            {
+                                Title=curr_language== App_Language.ZH?"产量":"products",
+                                LineSmoothness=.3d,
+                                Foreground=new SolidColorBrush(System.Windows.Media.Color.FromRgb(236,173,158)),
+                                Values = temp
+                            }
+                        };
+                        }
                     }
                 }
             }
-            sqlite.Close();
+            finally
+            {
+                sqlite.Close();
+            }
             DataContext = this;
         }
 
