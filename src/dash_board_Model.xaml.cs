@@ -56,6 +56,7 @@ namespace sollaria
                 dash_board.Children.Remove(c);
             }
 
+            count = 4;
             for (double i = 0; i <= 50; i++)
             {
                 count++;
