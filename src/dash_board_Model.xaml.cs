@@ -48,7 +48,7 @@ namespace sollaria
             List<UIElement> list = new List<UIElement>();
             foreach (var c in dash_board .Children)
             {
-                if ((c as UIElement).Uid == "Scale_Value") list.Add(c as TextBlock);
+                if ((c as UIElement).Uid == "Scale_Value") list.Add(c as UIElement);
             }
 
             foreach (var c in list)
@@ -60,7 +60,7 @@ namespace sollaria
             for (double i = 0; i <= 50; i++)
             {
                 count++;
-                Line l = new Line();
+                Line l = new Line() { Uid = "Scale_Value" };
                 if (count == 5)
                 {
                     count = 0;
