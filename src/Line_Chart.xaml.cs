@@ -73,9 +73,10 @@ namespace sollaria
             ArrayList temp2 = new ArrayList();
             for (int i = 0; i < pressure_data.Length; i++)
             {
-                temp2.Add(i);
+                temp2.Add(i.ToString());
                 temp.Add(pressure_data[i]);
             }
+            Labels = (string[])temp2.ToArray(typeof(string));
 
 
             SeriesCollection = new SeriesCollection
