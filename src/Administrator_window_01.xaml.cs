@@ -29,6 +29,7 @@ namespace sollaria
                 unlock_buttons();
             }
             MainWindow.Language_Change_Event += Language_init;
+            Closed += (sender, e) => MainWindow.Language_Change_Event -= Language_init;
             Language_init(MainWindow.curr_language);
         }
 
