@@ -18,6 +18,7 @@ namespace sollaria
         {
             InitializeComponent();
             Language_Change_Event += Language_init;
+            Closed += (sender, e) => Language_Change_Event -= Language_init;
             Language_init(curr_language);
         }
 
