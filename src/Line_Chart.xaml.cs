@@ -24,6 +24,7 @@ namespace sollaria
             InitializeComponent();
             Date_picker.SelectedDate = DateTime.Now;
             Loaded += language_wait;
+            Unloaded += (sender, e) => Language_Change_Event -= Language_init;
         }
 
         private async void language_wait(object sender, RoutedEventArgs e)
