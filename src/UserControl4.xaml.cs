@@ -437,6 +437,7 @@ namespace sollaria
 
             Errors_info = JsonConvert.DeserializeObject<Dictionary<string, string>>(Readjson(MainWindow.curr_language == MainWindow.App_Language.ZH ? "Errors.json" : "Errors_EN.json"));
             this.Loaded += Language_wait;
+            this.Unloaded += (sender, e) => MainWindow.Language_Change_Event -= Language_init;
         }
         void Language_init(MainWindow.App_Language app_Language)
         {
