@@ -26,6 +26,7 @@ namespace sollaria
             InitializeComponent();
             MainWindow.P5_Warnning_Load_Event += new MainWindow.P5_Warnning_Load(trans);
             this.Loaded += language_wait;
+            this.Unloaded += (sender, e) => MainWindow.Language_Change_Event -= Language_init;
         }
         private async void language_wait(object sender, RoutedEventArgs e)
         {
