@@ -18,6 +18,8 @@ namespace sollaria
             InitializeComponent();
             MediaPlayer.Source = new Uri(_videoPath);
             MediaPlayer.Play();
+            play_state = true;
+            Play_button_update();
         }
 
         private void ButtonOpen_Click(object sender, RoutedEventArgs e)
