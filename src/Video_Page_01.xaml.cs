@@ -33,6 +33,7 @@ namespace sollaria
                     video_type.Contains(openFileDialog.FileName.Substring(openFileDialog.FileName.Length - 4, 4).ToLower()))
                 {
                     _videoPath = openFileDialog.FileName;
+                    ButtonStop_Click(sender, e);
                 }
                 else
                 {
