@@ -2681,8 +2681,8 @@ namespace sollaria
                     Change_info(Worker_Dep, "Dep", "部门");
                     Change_info(OEE_Title, "curr ", "当前");
                     Change_info(Time_OEE, "Time Act", "时间稼动率");
-                    Change_info(Product_OEE, "Efficiency ", "效率");
-                    Change_info(Pass_OEE, "Pass ", "合格率");
+                    Change_info(Product_OEE, "Efficiency", "效率");
+                    Change_info(Pass_OEE, "Pass Rate", "合格率");
                     Change_info(Total_OEE, "Total ", "整体");
                     if (Register_Button.Width > 140)
                     {
