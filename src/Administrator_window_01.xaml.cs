@@ -279,7 +279,8 @@ namespace sollaria
         {
             Data_Grid.Visibility = Visibility.Collapsed;
             Data_Grid1.Visibility = Visibility.Collapsed;
-            Data_Button.Content = "查看检查信息";
+            Data_Button.Content = MainWindow.curr_language == MainWindow.App_Language.ZH ? "查看检查信息" :
+                                  MainWindow.curr_language == MainWindow.App_Language.EN ? "View inspection info" : "查看检查信息";
             Max_holder.Visibility = Visibility.Visible;
             curr = curr_state.FM;
             Max_show.Children.Clear();
