@@ -233,7 +233,7 @@ namespace sollaria
             Data_Grid1.Visibility = Visibility.Collapsed;
             Data_Button.Content = MainWindow.curr_language == MainWindow.App_Language.ZH ? "查看检查信息" :
                                   MainWindow.curr_language == MainWindow.App_Language.EN ? "View inspection info" : "查看检查信息";
-            Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工");
+            Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工").Replace("Hide", "Worker");
             Max_holder.Visibility = Visibility.Visible;
             curr = curr_state.CB;
             Max_show.Children.Clear();
@@ -502,12 +502,12 @@ namespace sollaria
                 read_data_worker();
                 Max_holder.Visibility = Visibility.Collapsed;
                 Data_Grid1.Visibility = Visibility.Visible;
-                Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("员工", "隐藏");
+                Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("员工", "隐藏").Replace("Worker", "Hide");
             }
             else
             {
                 Data_Grid1.Visibility = Visibility.Collapsed;
-                Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工");
+                Worker_info_Button.Content = Worker_info_Button.Content.ToString().Replace("隐藏", "员工").Replace("Hide", "Worker");
             }
 
 
